@@ -1,0 +1,29 @@
+using System;
+using Xamarin.Forms;
+using TelraVex.Droid.Renderers;
+using Xamarin.Essentials;
+using TelraVex.Services;
+[assembly: Dependency(typeof(AndroidFilePath))]
+namespace TelraVex.Droid.Renderers
+{
+    public class AndroidFilePath : IFileService
+    {
+        public string GetStorageFolderPath(string getfilename)
+        {
+            string externalStorageState = null;
+            // When storage is not emulated the prefix stays null, and C# concatenates null as
+            // empty text.
+            if (Android.OS.Environment.IsExternalStorageEmulated)
+            {
+                externalStorageState = Android.OS.Environment.ExternalStorageDirectory.ToString();
+            }
+            Java.IO.File myNewFolder = new Java.IO.File(externalStorageState + Java.IO.File.Separator + "TelraVex");
+            // Mkdir makes one level only and returns false if the folder exists, so repeated calls
+            // are harmless.
+            myNewFolder.Mkdir();
+            Java.IO.File file = new Java.IO.File(myNewFolder, getfilename);
+
+            return file.Path;
+        }
+    }
+}
