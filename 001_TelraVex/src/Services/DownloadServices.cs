@@ -1,5 +1,5 @@
 using Plugin.Permissions.Abstractions;
-using TelraVex.Views.StandardPopup.ProgressLoaderPopup;
+using static TelraVex.Views.StandardPopup.ProgressLoaderPopup;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Services;
+using Stubs;
+using TelraVex.Droid.Renderers;
+using TelraVex.Services;
+using TelraVex.ViewModel.SubjectDetails;
+using TelraVex.Views.NoInternet;
+using TelraVex.Views.StandardPopup;
+using Xamarin.Forms;
+using Xunit;
+
+namespace TelraVex.Tests
+{
+    /// <summary>One test a job of the plan, each through the app as the launcher starts it.</summary>
+    [Collection("phone")]
+    public class JobTests
+    {
+        const string Ad = "ad: SmartBanner banner ca-app-pub-0000000000000000/0000000000, 50 dp high";
+
+        static string Served(string name) => Path.Combine(PhoneFixture.Served, name);
+        static string Stored(string name) => Path.Combine(PhoneFixture.Storage, name);
+
+        [Fact]
+        public async Task Start_ShowsTheCatalogueSubjectsAndBanner()
+        {
+            await Ui.Start();
+
+            Assert.Equal($"==== TelraVex Notes ====\n1. Mathematics\n2. Physics\n{Ad}\n", Screen.Text.Replace("\r", ""));
+            Assert.IsType<AndroidFilePath>(DependencyService.Get<IFileService>());
+            Assert.IsType<OpenFiles>(DependencyService.Get<IOpenFile>());
+        }
+
+        [Fact]
+        public async Task OpenSubject_ListsItsNotesOnItsViewModel()
+        {
+            await Ui.Start();
+            await Ui.Type("2");
+            await Ui.Shows("==== Physics ====\n1. Mechanics\n2. Optics\n" + Ad);
+
+            var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
+            Assert.Equal(new[] { "Mechanics", "Optics" }, ((SubjectDetailsViewModel)page.BindingContext).MyListCollector.Select(m => m.Name));
+        }
+
+        [Fact]
+        public async Task StoragePermission_DenyThenRationaleThenSettings()
+        {
+            await Ui.Start();
+            await Ui.OpenMathematics("Deny");
+            await Ui.Type("1");
+            await Ui.Shows("Alert: You Need to Give Storage Permision");
+            await Ui.Type("OK", "Deny");
+            await Ui.Shows("Alert: Please Enable  Storage permsiion");
+            await Ui.Type("Ok");
+
+            Assert.Equal("The app settings of TelraVex are open", Screen.Notices.Single());
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.False(Directory.Exists(PhoneFixture.Storage) && Directory.GetFiles(PhoneFixture.Storage).Any());
+        }
+
+        [Fact]
+        public async Task Download_ShowsProgressStoresTheBytesAndOpensTheFile()
+        {
+            await Ui.Start();
+            await Ui.OpenMathematics("Allow");
+            await Ui.Type("1");
+            await Ui.Shows("49%");
+            await Ui.Shows("Alert: Do you want to open file ? " + Stored("algebra.txt"));
+
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+            Assert.Equal(File.ReadAllBytes(Served("algebra.txt")), File.ReadAllBytes(Stored("algebra.txt")));
+            await Ui.Type("Ok");
+            Assert.Equal("Opens content://com.RENVILOR_Notes.provider/TelraVex/algebra.txt as text/plain", Screen.Notices.Single());
+        }
+
+        [Fact]
+        public async Task AlreadyDownloaded_OffersTheFileWithoutDownloadingAgain()
+        {
+            await Ui.Start();
+            Directory.CreateDirectory(PhoneFixture.Storage);
+            File.Copy(Served("geometry.pdf"), Stored("geometry.pdf"));
+            var written = new DateTime(2020, 1, 1);
+            File.SetLastWriteTimeUtc(Stored("geometry.pdf"), written);
+
+            await Ui.OpenMathematics("Allow");
+            await Ui.Type("2");
+            await Ui.Shows("Alert: File is ready. Do you want to open file from the location ?" + Stored("geometry.pdf"));
+            await Ui.Type("Ok");
+
+            Assert.Equal("Opens content://com.RENVILOR_Notes.provider/TelraVex/geometry.pdf as application/pdf", Screen.Notices.Single());
+            Assert.Equal(written, File.GetLastWriteTimeUtc(Stored("geometry.pdf")));
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
+        public async Task StopDownload_ClosesThePopupAndDoesNotOfferThePart()
+        {
+            await Ui.Start();
+            await Ui.OpenMathematics("Allow");
+            await Ui.Type("1");
+            await Ui.Shows("49%");
+            await Ui.Type("Stop");
+            await Ui.Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
+            await Task.Delay(2500);
+
+            Assert.DoesNotContain("Do you want to open file", Screen.Text);
+            Assert.True(new FileInfo(Stored("algebra.txt")).Length < new FileInfo(Served("algebra.txt")).Length);
+        }
+
+        [Fact]
+        public async Task FailedDownload_WritesNothingLogsAndKeepsThePopupUntilBack()
+        {
+            await Ui.Start();
+            File.Move(Served("calculus.txt"), Served("calculus.gone"));
+            try
+            {
+                await Ui.OpenMathematics("Allow");
+                await Ui.Type("3");
+                await Ui.Until(() => PhoneFixture.Log.ToString().Contains("The request returned with HTTP status code NotFound"));
+            }
+            finally
+            {
+                File.Move(Served("calculus.gone"), Served("calculus.txt"));
+            }
+
+            Assert.Contains("==== Downloading ====", Screen.Text);
+            Assert.False(File.Exists(Stored("calculus.txt")));
+            await Ui.Type("back");
+            await Ui.Shows("==== Mathematics ====");
+        }
+
+        [Fact]
+        public async Task OfflinePage_IsPushedWhenTheNetworkGoesAndPoppedWhenItComesBack()
+        {
+            await Ui.Start();
+            await Ui.Type("offline");
+            await Ui.Shows("==== Offline ====");
+            Assert.IsType<Nointernetpage>(Application.Current.MainPage.Navigation.ModalStack.Last());
+
+            await Ui.Type("online");
+            await Ui.Shows("==== TelraVex Notes ====");
+            Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
+        }
+
+        [Fact]
+        public async Task ProgressBar_ShowsThePercentageThroughTheConverter()
+        {
+            await Ui.Start();
+            await Phone.Run(() =>
+            {
+                PopupNavigation.PushAsync(new ProgressLoaderPopup(10));
+                MessagingCenter.Send(new ProgressLoaderPopup.MatterData { GetData = 75 }, "SenderMatterInfo");
+            });
+
+            await Ui.Shows("==== Downloading ====\nprogress 0.75\n75%\n[Stop]");
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Rg.Plugins.Popup.Services;
+using Stubs;
+using TelraVex.Controls;
+using Xamarin.Forms;
+using Xunit;
+
+namespace TelraVex.Tests
+{
+    /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
+    [Collection("phone")]
+    public class RuleTests
+    {
+        static string Served(string name) => Path.Combine(PhoneFixture.Served, name);
+        static string Stored(string name) => Path.Combine(PhoneFixture.Storage, name);
+
+        [Fact]
+        public async Task AdBanners_TakeTheirSizeAndTheSmartBannerHeightFollowsTheScreen()
+        {
+            await Ui.Start();
+            var metrics = Android.Content.Res.Resources.System.DisplayMetrics;
+            var banners = new[] { 1200, 1203, 2160, 2163 }.Select(px => (px, view: new AdMobView { AdUnitId = "unit", ViewType = Constants.SmartBanner })).ToList();
+            try
+            {
+                foreach (var (px, view) in banners)
+                {
+                    metrics.HeightPixels = px;
+                    await Phone.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = view }));
+                    await Ui.Shows("ad: SmartBanner banner unit");
+                }
+            }
+            finally
+            {
+                metrics.HeightPixels = 1920;
+            }
+            Assert.Equal(new double[] { 32, 50, 50, 90 }, banners.Select(b => b.view.HeightRequest));
+
+            var others = new StackLayout
+            {
+                Children =
+                {
+                    new AdMobView { AdUnitId = "unit", ViewType = Constants.Leaderboard },
+                    new AdMobView { AdUnitId = "unit", ViewType = Constants.MediumRectangle },
+                },
+            };
+            await Phone.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = others }));
+            await Ui.Shows("ad: Leaderboard banner unit, -1 dp high\nad: MediumRectangle banner unit, -1 dp high");
+        }
+
+        [Fact]
+        public async Task PartFile_IsNotTakenForCompleteAndIsDownloadedAgain()
+        {
+            await Ui.Start();
+            Directory.CreateDirectory(PhoneFixture.Storage);
+            File.WriteAllBytes(Stored("algebra.txt"), File.ReadAllBytes(Served("algebra.txt")).Take(100).ToArray());
+
+            await Ui.OpenMathematics("Allow");
+            await Ui.Type("1");
+            await Ui.Shows("Alert: Do you want to open file ?");
+
+            Assert.Equal(File.ReadAllBytes(Served("algebra.txt")), File.ReadAllBytes(Stored("algebra.txt")));
+        }
+
+        [Fact]
+        public async Task StoragePermission_AllowAfterRationaleGoesOn_CancelledSettingsOpenNothing()
+        {
+            await Ui.Start();
+            await Ui.OpenMathematics("Deny");
+            await Ui.Type("2");
+            await Ui.Shows("Alert: You Need to Give Storage Permision");
+            await Ui.Type("OK", "Allow");
+            await Ui.Shows("Alert: Do you want to open file ?");
+            await Ui.Type("Cancel");
+            Assert.Empty(Screen.Notices);
+
+            await Ui.Start();
+            await Ui.OpenMathematics("Deny");
+            await Ui.Type("2");
+            await Ui.Shows("Alert: You Need to Give Storage Permision");
+            await Ui.Type("OK", "Deny");
+            await Ui.Shows("Alert: Please Enable  Storage permsiion");
+            await Ui.Type("Cancel", "2");
+            await Ui.Shows("Alert: Please Enable  Storage permsiion");
+            Assert.DoesNotContain("Allow TelraVex", Screen.Text);
+            await Ui.Type("Cancel");
+
+            Assert.Empty(Screen.Notices);
+            Assert.Empty(PopupNavigation.Instance.PopupStack);
+        }
+
+        [Fact]
+        public async Task ServerDown_WritesNoFileAndLogsTheFailure()
+        {
+            await Ui.Start();
+            PhoneFixture.Server.Dispose();
+            try
+            {
+                await Ui.OpenMathematics("Allow");
+                var logged = PhoneFixture.Log.ToString().Length;
+                await Ui.Type("1");
+                await Ui.Until(() => PhoneFixture.Log.ToString().Length > logged);
+            }
+            finally
+            {
+                PhoneFixture.StartServer();
+            }
+
+            Assert.Contains("localhost:8734", PhoneFixture.Log.ToString());
+            Assert.False(File.Exists(Stored("algebra.txt")));
+        }
+    }
+}
