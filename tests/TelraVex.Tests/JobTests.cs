@@ -117,7 +117,9 @@ namespace TelraVex.Tests
             try
             {
                 await Ui.OpenMathematics("Allow");
-                await Ui.Type("3");
+                await Ui.Type("2");
+                await Ui.Shows("Alert: Do you want to open file ?");
+                await Ui.Type("Cancel", "3");
                 await Ui.Until(() => PhoneFixture.Log.ToString().Contains("The request returned with HTTP status code NotFound"));
             }
             finally
@@ -125,7 +127,7 @@ namespace TelraVex.Tests
                 File.Move(Served("calculus.gone"), Served("calculus.txt"));
             }
 
-            Assert.Contains("==== Downloading ====", Screen.Text);
+            Assert.Contains("==== Downloading ====\nprogress 0.00\n0%", Screen.Text);
             Assert.False(File.Exists(Stored("calculus.txt")));
             await Ui.Type("back");
             await Ui.Shows("==== Mathematics ====");

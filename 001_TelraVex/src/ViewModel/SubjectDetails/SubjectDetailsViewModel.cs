@@ -156,7 +156,12 @@ namespace TelraVex.ViewModel.SubjectDetails
 
         public void GetProgress(double value)
         {
-            ProgressValue = value;
+            // Progress<double> posts its reports, so the last ones can arrive after the reset in
+            // PerformDownload's finally; they are dropped so the next popup starts from zero.
+            if (IsDownloading)
+            {
+                ProgressValue = value;
+            }
         }
 
 
