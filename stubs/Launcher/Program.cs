@@ -9,7 +9,7 @@ using TelraVex.Models.JsonParserModel;
 
 var catalogue = new StreamReader(typeof(TelraVex.App).Assembly.GetManifestResourceStream("notes.json")).ReadToEnd();
 var host = new Uri(JsonConvert.DeserializeObject<JsonModel>(catalogue).Subject.First().Mod.First().url).GetLeftPart(UriPartial.Authority) + "/";
-using var server = new NotesServer(Path.Combine(AppContext.BaseDirectory, "notes"), host, TimeSpan.FromSeconds(1));
+using var server = new NotesServer(Path.Combine(AppContext.BaseDirectory, "notes"), host, TimeSpan.FromSeconds(2));
 Console.WriteLine($"Notes server on {host}; downloads land in {Android.OS.Environment.ExternalStorageDirectory}/TelraVex");
 Console.WriteLine("Type a row's number, a button's text, an alert's choice, back, offline, online or quit.");
 await Phone.Start(typeof(TelraVex.Droid.SplashActivity).Assembly);

@@ -45,7 +45,7 @@ namespace TelraVex.Tests
         }
 
         [Fact]
-        public async Task StoragePermission_DenyThenRationaleThenSettings()
+        public async Task StoragePermission_DenyThenRationaleThenSettingsThenNoMoreAsking()
         {
             await Ui.Start();
             await Ui.OpenMathematics("Deny");
@@ -53,7 +53,10 @@ namespace TelraVex.Tests
             await Ui.Shows("Alert: You Need to Give Storage Permision");
             await Ui.Type("OK", "Deny");
             await Ui.Shows("Alert: Please Enable  Storage permsiion");
-            await Ui.Type("Ok");
+            await Ui.Type("Ok", "1");
+            await Ui.Shows("Alert: Please Enable  Storage permsiion");
+            Assert.DoesNotContain("Allow TelraVex", Screen.Text);
+            await Ui.Type("Cancel");
 
             Assert.Equal("The app settings of TelraVex are open", Screen.Notices.Single());
             Assert.Empty(PopupNavigation.Instance.PopupStack);

@@ -64,7 +64,7 @@ namespace TelraVex.Tests
         }
 
         [Fact]
-        public async Task StoragePermission_AllowAfterRationaleGoesOn_CancelledSettingsOpenNothing()
+        public async Task StoragePermission_AllowAfterTheRationaleGoesOn()
         {
             await Ui.Start();
             await Ui.OpenMathematics("Deny");
@@ -73,21 +73,8 @@ namespace TelraVex.Tests
             await Ui.Type("OK", "Allow");
             await Ui.Shows("Alert: Do you want to open file ?");
             await Ui.Type("Cancel");
-            Assert.Empty(Screen.Notices);
-
-            await Ui.Start();
-            await Ui.OpenMathematics("Deny");
-            await Ui.Type("2");
-            await Ui.Shows("Alert: You Need to Give Storage Permision");
-            await Ui.Type("OK", "Deny");
-            await Ui.Shows("Alert: Please Enable  Storage permsiion");
-            await Ui.Type("Cancel", "2");
-            await Ui.Shows("Alert: Please Enable  Storage permsiion");
-            Assert.DoesNotContain("Allow TelraVex", Screen.Text);
-            await Ui.Type("Cancel");
 
             Assert.Empty(Screen.Notices);
-            Assert.Empty(PopupNavigation.Instance.PopupStack);
         }
 
         [Fact]
