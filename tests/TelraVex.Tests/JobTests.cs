@@ -20,9 +20,6 @@ namespace TelraVex.Tests
     {
         const string Ad = "ad: SmartBanner banner ca-app-pub-0000000000000000/0000000000, 50 dp high";
 
-        static string Served(string name) => Path.Combine(PhoneFixture.Served, name);
-        static string Stored(string name) => Path.Combine(PhoneFixture.Storage, name);
-
         [Fact]
         public async Task Start_ShowsTheCatalogueSubjectsAndBanner()
         {
@@ -70,10 +67,10 @@ namespace TelraVex.Tests
             await Ui.OpenMathematics("Allow");
             await Ui.Type("1");
             await Ui.Shows("49%");
-            await Ui.Shows("Alert: Do you want to open file ? " + Stored("algebra.txt"));
+            await Ui.Shows("Alert: Do you want to open file ? " + Ui.Stored("algebra.txt"));
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
-            Assert.Equal(File.ReadAllBytes(Served("algebra.txt")), File.ReadAllBytes(Stored("algebra.txt")));
+            Assert.Equal(File.ReadAllBytes(Ui.Served("algebra.txt")), File.ReadAllBytes(Ui.Stored("algebra.txt")));
             await Ui.Type("Ok");
             Assert.Equal("Opens content://com.RENVILOR_Notes.provider/TelraVex/algebra.txt as text/plain", Screen.Notices.Single());
         }
@@ -83,17 +80,17 @@ namespace TelraVex.Tests
         {
             await Ui.Start();
             Directory.CreateDirectory(PhoneFixture.Storage);
-            File.Copy(Served("geometry.pdf"), Stored("geometry.pdf"));
+            File.Copy(Ui.Served("geometry.pdf"), Ui.Stored("geometry.pdf"));
             var written = new DateTime(2020, 1, 1);
-            File.SetLastWriteTimeUtc(Stored("geometry.pdf"), written);
+            File.SetLastWriteTimeUtc(Ui.Stored("geometry.pdf"), written);
 
             await Ui.OpenMathematics("Allow");
             await Ui.Type("2");
-            await Ui.Shows("Alert: File is ready. Do you want to open file from the location ?" + Stored("geometry.pdf"));
+            await Ui.Shows("Alert: File is ready. Do you want to open file from the location ?" + Ui.Stored("geometry.pdf"));
             await Ui.Type("Ok");
 
             Assert.Equal("Opens content://com.RENVILOR_Notes.provider/TelraVex/geometry.pdf as application/pdf", Screen.Notices.Single());
-            Assert.Equal(written, File.GetLastWriteTimeUtc(Stored("geometry.pdf")));
+            Assert.Equal(written, File.GetLastWriteTimeUtc(Ui.Stored("geometry.pdf")));
             Assert.Empty(PopupNavigation.Instance.PopupStack);
         }
 
@@ -109,14 +106,14 @@ namespace TelraVex.Tests
             await Task.Delay(2500);
 
             Assert.DoesNotContain("Do you want to open file", Screen.Text);
-            Assert.True(new FileInfo(Stored("algebra.txt")).Length < new FileInfo(Served("algebra.txt")).Length);
+            Assert.True(new FileInfo(Ui.Stored("algebra.txt")).Length < new FileInfo(Ui.Served("algebra.txt")).Length);
         }
 
         [Fact]
         public async Task FailedDownload_WritesNothingLogsAndKeepsThePopupUntilBack()
         {
             await Ui.Start();
-            File.Move(Served("calculus.txt"), Served("calculus.gone"));
+            File.Move(Ui.Served("calculus.txt"), Ui.Served("calculus.gone"));
             try
             {
                 await Ui.OpenMathematics("Allow");
@@ -127,11 +124,11 @@ namespace TelraVex.Tests
             }
             finally
             {
-                File.Move(Served("calculus.gone"), Served("calculus.txt"));
+                File.Move(Ui.Served("calculus.gone"), Ui.Served("calculus.txt"));
             }
 
             Assert.Contains("==== Downloading ====\nprogress 0.00\n0%", Screen.Text);
-            Assert.False(File.Exists(Stored("calculus.txt")));
+            Assert.False(File.Exists(Ui.Stored("calculus.txt")));
             await Ui.Type("back");
             await Ui.Shows("==== Mathematics ====");
         }

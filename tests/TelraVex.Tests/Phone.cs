@@ -48,6 +48,10 @@ namespace TelraVex.Tests
 
     public static class Ui
     {
+        public static string Served(string name) => Path.Combine(PhoneFixture.Served, name);
+
+        public static string Stored(string name) => Path.Combine(PhoneFixture.Storage, name);
+
         /// <summary>A fresh install started from the launcher's call, with empty storage.</summary>
         public static async Task Start()
         {

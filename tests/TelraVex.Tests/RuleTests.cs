@@ -13,9 +13,6 @@ namespace TelraVex.Tests
     [Collection("phone")]
     public class RuleTests
     {
-        static string Served(string name) => Path.Combine(PhoneFixture.Served, name);
-        static string Stored(string name) => Path.Combine(PhoneFixture.Storage, name);
-
         [Fact]
         public async Task AdBanners_TakeTheirSizeAndTheSmartBannerHeightFollowsTheScreen()
         {
@@ -54,13 +51,13 @@ namespace TelraVex.Tests
         {
             await Ui.Start();
             Directory.CreateDirectory(PhoneFixture.Storage);
-            File.WriteAllBytes(Stored("algebra.txt"), File.ReadAllBytes(Served("algebra.txt")).Take(100).ToArray());
+            File.WriteAllBytes(Ui.Stored("algebra.txt"), File.ReadAllBytes(Ui.Served("algebra.txt")).Take(100).ToArray());
 
             await Ui.OpenMathematics("Allow");
             await Ui.Type("1");
             await Ui.Shows("Alert: Do you want to open file ?");
 
-            Assert.Equal(File.ReadAllBytes(Served("algebra.txt")), File.ReadAllBytes(Stored("algebra.txt")));
+            Assert.Equal(File.ReadAllBytes(Ui.Served("algebra.txt")), File.ReadAllBytes(Ui.Stored("algebra.txt")));
         }
 
         [Fact]
@@ -95,7 +92,7 @@ namespace TelraVex.Tests
             }
 
             Assert.Contains("localhost:8734", PhoneFixture.Log.ToString());
-            Assert.False(File.Exists(Stored("algebra.txt")));
+            Assert.False(File.Exists(Ui.Stored("algebra.txt")));
         }
     }
 }
