@@ -25,6 +25,7 @@ namespace TelraVex.Tests
                 {
                     metrics.HeightPixels = px;
                     await Phone.Run(() => Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = view }));
+                    await Ui.Until(() => view.HeightRequest > 0);
                     await Ui.Shows("ad: SmartBanner banner unit");
                 }
             }
