@@ -15,8 +15,6 @@ namespace Android.OS
 
     public static class Environment
     {
-        public static bool IsExternalStorageEmulated => true;
-
         /// <summary>The folder that EXTERNAL_STORAGE names, else one under the temp folder.</summary>
         public static Java.IO.File ExternalStorageDirectory
         {

@@ -10,13 +10,9 @@ namespace TelraVex.Droid.Renderers
     {
         public string GetStorageFolderPath(string getfilename)
         {
-            string externalStorageState = null;
-            // When storage is not emulated the prefix stays null, and C# concatenates null as
-            // empty text.
-            if (Android.OS.Environment.IsExternalStorageEmulated)
-            {
-                externalStorageState = Android.OS.Environment.ExternalStorageDirectory.ToString();
-            }
+            // The primary external storage, emulated or not, under which provider_paths.xml's
+            // external-path root lies.
+            string externalStorageState = Android.OS.Environment.ExternalStorageDirectory.ToString();
             Java.IO.File myNewFolder = new Java.IO.File(externalStorageState + Java.IO.File.Separator + "TelraVex");
             // Mkdir makes one level only and returns false if the folder exists, so repeated calls
             // are harmless.
