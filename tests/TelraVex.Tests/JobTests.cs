@@ -73,6 +73,10 @@ namespace TelraVex.Tests
             Assert.Equal(File.ReadAllBytes(Ui.Served("algebra.txt")), File.ReadAllBytes(Ui.Stored("algebra.txt")));
             await Ui.Type("Ok");
             Assert.Equal("Opens content://com.RENVILOR_Notes.provider/TelraVex/algebra.txt as text/plain", Screen.Notices.Single());
+
+            // Back closes the popup; the download goes on and still offers its file.
+            await Ui.Type("3", "back");
+            await Ui.Shows("Alert: Do you want to open file ? " + Ui.Stored("calculus.txt"));
         }
 
         [Fact]
@@ -110,7 +114,7 @@ namespace TelraVex.Tests
         }
 
         [Fact]
-        public async Task FailedDownload_WritesNothingLogsAndKeepsThePopupUntilBack()
+        public async Task FailedDownload_WritesNothingLogsAndClosesThePopup()
         {
             await Ui.Start();
             File.Move(Ui.Served("calculus.txt"), Ui.Served("calculus.gone"));
@@ -119,6 +123,8 @@ namespace TelraVex.Tests
                 await Ui.OpenMathematics("Allow");
                 await Ui.Type("2");
                 await Ui.Shows("Alert: Do you want to open file ?");
+                var page = ((NavigationPage)Application.Current.MainPage).CurrentPage;
+                Assert.Equal(0, ((SubjectDetailsViewModel)page.BindingContext).ProgressValue);
                 await Ui.Type("Cancel", "3");
                 await Ui.Until(() => PhoneFixture.Log.ToString().Contains("The request returned with HTTP status code NotFound"));
             }
@@ -127,10 +133,9 @@ namespace TelraVex.Tests
                 File.Move(Ui.Served("calculus.gone"), Ui.Served("calculus.txt"));
             }
 
-            Assert.Contains("==== Downloading ====\nprogress 0.00\n0%", Screen.Text);
-            Assert.False(File.Exists(Ui.Stored("calculus.txt")));
-            await Ui.Type("back");
+            await Ui.Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
             await Ui.Shows("==== Mathematics ====");
+            Assert.False(File.Exists(Ui.Stored("calculus.txt")));
         }
 
         [Fact]
@@ -144,6 +149,19 @@ namespace TelraVex.Tests
             await Ui.Type("online");
             await Ui.Shows("==== TelraVex Notes ====");
             Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
+
+            // Two live view models push one offline page; a dropped one is let go.
+            await Ui.OpenMathematics("Allow");
+            var dropped = new WeakReference(((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext);
+            await Ui.Type("offline");
+            await Ui.Shows("==== Offline ====");
+            Assert.IsType<Nointernetpage>(Assert.Single(Application.Current.MainPage.Navigation.ModalStack));
+            await Ui.Type("online", "back");
+            await Ui.Shows("==== TelraVex Notes ====");
+            Assert.Empty(Application.Current.MainPage.Navigation.ModalStack);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.False(dropped.IsAlive);
         }
 
         [Fact]

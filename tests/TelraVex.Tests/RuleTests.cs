@@ -48,17 +48,21 @@ namespace TelraVex.Tests
         }
 
         [Fact]
-        public async Task PartFile_IsNotTakenForCompleteAndIsDownloadedAgain()
+        public async Task PartAndLongerFiles_AreNotTakenForCompleteAndAreDownloadedAgain()
         {
             await Ui.Start();
             Directory.CreateDirectory(PhoneFixture.Storage);
             File.WriteAllBytes(Ui.Stored("algebra.txt"), File.ReadAllBytes(Ui.Served("algebra.txt")).Take(100).ToArray());
+            File.WriteAllBytes(Ui.Stored("calculus.txt"), File.ReadAllBytes(Ui.Served("calculus.txt")).Concat(new byte[50]).ToArray());
 
             await Ui.OpenMathematics("Allow");
             await Ui.Type("1");
             await Ui.Shows("Alert: Do you want to open file ?");
+            await Ui.Type("Cancel", "3");
+            await Ui.Shows("Alert: Do you want to open file ? " + Ui.Stored("calculus.txt"));
 
             Assert.Equal(File.ReadAllBytes(Ui.Served("algebra.txt")), File.ReadAllBytes(Ui.Stored("algebra.txt")));
+            Assert.Equal(File.ReadAllBytes(Ui.Served("calculus.txt")), File.ReadAllBytes(Ui.Stored("calculus.txt")));
         }
 
         [Fact]

@@ -58,6 +58,7 @@ namespace TelraVex.Services
                 shareURL = url;
                 if (!response.IsSuccessStatusCode)
                 {
+                    response.Dispose();
                     throw new Exception(string.Format(
                     "The request returned with HTTP status code {0}", response.StatusCode));
                 }
@@ -112,10 +113,13 @@ namespace TelraVex.Services
                             var totalRead = 0L;
                             var buffer = new byte[bufferSize];
                             var isMoreDataToRead = true;
+                            // A longer stale file would keep its bytes past the new end.
+                            fileStream.SetLength(0);
 
                             // Another sender can stop the loop early by publishing MatterDataStop
-                            // with MoreDataToLoad false. The subscription is never removed, so it
-                            // still applies to later downloads.
+                            // with MoreDataToLoad false. An earlier download's subscription is
+                            // removed first, so only this loop's stays.
+                            MessagingCenter.Unsubscribe<MatterDataStop>(this, "MatterDataStop");
                             MessagingCenter.Subscribe<MatterDataStop>(this, "MatterDataStop", (value) =>
                             {
                                 isMoreDataToRead = value.MoreDataToLoad;
@@ -124,8 +128,8 @@ namespace TelraVex.Services
 
                             do
                             {
-                                // Cancellation lands in the outer catch and is only logged; the
-                                // partly written file is left on disk.
+                                // Cancellation lands in the outer catch, which logs it and passes it
+                                // on; the partly written file is left on disk.
                                 token.ThrowIfCancellationRequested();
 
                                 var read = await stream.ReadAsync(buffer, 0, buffer.Length, token);
@@ -156,12 +160,17 @@ namespace TelraVex.Services
                         }
                     }
                 }
+                else
+                {
+                    response.Dispose();
+                }
             }
             catch (Exception ex)
             {
-                // Every failure, including a bad HTTP status and cancellation, is swallowed here,
-                // so callers never see an exception.
+                // Every failure, including a bad HTTP status and cancellation, is logged here and
+                // passed on, so the caller can tell it from success.
                 System.Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
@@ -171,7 +180,11 @@ namespace TelraVex.Services
         /// </summary>
         async void PerformFileOpenFuntion()
         {
-            await PopupNavigation.Instance.PopAsync();
+            // The user may have closed the popup with back while the file downloaded.
+            if (PopupNavigation.Instance.PopupStack.Count > 0)
+            {
+                await PopupNavigation.Instance.PopAsync();
+            }
             await Task.Delay(2000);
             ///Perform File Open Task
             var filesize = GetFileSize(_FilePath);
@@ -264,8 +277,8 @@ namespace TelraVex.Services
 
         Stream OpenStream(string path)
         {
-            // OpenOrCreate does not truncate, so if a longer stale file is overwritten its old
-            // bytes past the new end remain.
+            // OpenOrCreate does not truncate, so an already complete file keeps its bytes; the
+            // download branch empties the file before writing.
             return new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, bufferSize);
 
         }

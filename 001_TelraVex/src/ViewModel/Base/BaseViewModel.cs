@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Essentials;
@@ -8,16 +9,26 @@ namespace TelraVex.ViewModel.Base
 {
     public class BaseViewModel:BindableObject
     {
+        readonly EventHandler<ConnectivityChangedEventArgs> connectivityChanged;
+
         public BaseViewModel()
         {
-            // Subscribing to a static event keeps this instance referenced by the event, so the
-            // finalizer cannot run while the subscription exists.
-            Connectivity.ConnectivityChanged += Connectivity_ConnectivityChanged;
+            // The static event holds this instance only through a weak reference, so a view model
+            // that its page dropped can be collected, and its finalizer removes the handler.
+            var viewModel = new WeakReference<BaseViewModel>(this);
+            connectivityChanged = (sender, e) =>
+            {
+                if (viewModel.TryGetTarget(out var target))
+                {
+                    target.Connectivity_ConnectivityChanged(sender, e);
+                }
+            };
+            Connectivity.ConnectivityChanged += connectivityChanged;
         }
 
         ~BaseViewModel()
         {
-            Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
+            Connectivity.ConnectivityChanged -= connectivityChanged;
         }
 
         private async void Connectivity_ConnectivityChanged(object sender, ConnectivityChangedEventArgs e)
@@ -27,19 +38,22 @@ namespace TelraVex.ViewModel.Base
 
                 try
                 {
-                    // Pops whatever modal is on top, assuming it is the offline page; the catch
-                    // swallows the failure when no modal is open.
-                    await App.Current.MainPage.Navigation.PopModalAsync();
+                    // Pops the offline page only, so one live view model pops it and another modal
+                    // stays.
+                    if (App.Current.MainPage.Navigation.ModalStack.LastOrDefault() is Nointernetpage)
+                    {
+                        await App.Current.MainPage.Navigation.PopModalAsync();
+                    }
                 }
                 catch
                 {
                 }
 
             }
-            else
+            else if (!(App.Current.MainPage.Navigation.ModalStack.LastOrDefault() is Nointernetpage))
             {
-                // Every view model instance subscribes, so each live instance pushes its own
-                // offline page on one change.
+                // Every live view model is told of one change, so only the first pushes the
+                // offline page.
                 Nointernetpage nointernetpage = new Nointernetpage();
                 await App.Current.MainPage.Navigation.PushModalAsync(nointernetpage);
                 

@@ -103,8 +103,8 @@ namespace TelraVex.ViewModel.SubjectDetails
         string geturl;
 
         /// <summary>
-        /// Async void because it is the command's handler; any exception other than
-        /// OperationCanceledException escapes to the caller's synchronization context.
+        /// Async void because it is the command's handler; a failed or cancelled download's exception
+        /// is caught here, so none escapes to the caller's synchronization context.
         /// </summary>
         internal async void PerformDownload(object obj)
         {
@@ -139,10 +139,14 @@ namespace TelraVex.ViewModel.SubjectDetails
                 }
 
             }
-            catch (OperationCanceledException e)
+            catch (Exception e)
             {
-                // Only a cancelled download closes the popup here.
-                await PopupNavigation.Instance.PopAsync(true);
+                // A failed or cancelled download closes the popup here, unless the user closed it
+                // with back.
+                if (PopupNavigation.Instance.PopupStack.Count > 0)
+                {
+                    await PopupNavigation.Instance.PopAsync(true);
+                }
             }
             finally
             {
