@@ -21,7 +21,7 @@ namespace TelraVex.Controls
         /// Registered under the name "ViewType", which matches the CLR property so that bindings
         /// and renderers that look up the property by name find it.
         /// </summary>
-        public static readonly BindableProperty AdViewProperty = BindableProperty  
+        public static readonly BindableProperty ViewTypeProperty = BindableProperty  
                 .Create(propertyName: "ViewType",  
                         returnType: typeof(string),  
                         declaringType: typeof(AdMobView),  
@@ -32,8 +32,8 @@ namespace TelraVex.Controls
         /// </summary>
         public string ViewType
         {
-            get { return (string)GetValue(AdViewProperty); }
-            set { SetValue(AdViewProperty, value); }
+            get { return (string)GetValue(ViewTypeProperty); }
+            set { SetValue(ViewTypeProperty, value); }
 
         }
    
