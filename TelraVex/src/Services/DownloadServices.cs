@@ -37,7 +37,6 @@ namespace TelraVex.Services
         }
 
         long totalDataGet { get; set; }
-        string shareURL { get; set; }
 
         public static string _FilePath { get; set; }
 
@@ -55,7 +54,6 @@ namespace TelraVex.Services
                 // ResponseHeadersRead returns once headers arrive, so the body can be streamed in
                 // chunks and progress reported as bytes come in.
                 var response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, token);
-                shareURL = url;
                 if (!response.IsSuccessStatusCode)
                 {
                     response.Dispose();
@@ -102,7 +100,7 @@ namespace TelraVex.Services
                                 }
                                 return;
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
                                 return;
                             }
@@ -188,8 +186,6 @@ namespace TelraVex.Services
             await Task.Delay(2000);
             ///Perform File Open Task
             var filesize = GetFileSize(_FilePath);
-            var requestUri = new Uri(shareURL);
-            var fileNameSend = Path.GetFileName(requestUri.AbsolutePath);
             if (File.Exists(_FilePath) && totalDataGet == filesize)
             {
                 try
@@ -201,7 +197,7 @@ namespace TelraVex.Services
                         DependencyService.Get<IOpenFile>().OpenFile(_FilePath);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             }
@@ -287,9 +283,7 @@ namespace TelraVex.Services
         {
             if (File.Exists(FilePath))
             {
-                FileInfo Finfo = new FileInfo(FilePath);
-                long Flenght = Finfo.Length;
-                return Flenght;
+                return new FileInfo(FilePath).Length;
             }
 
             // A missing file reports size 0.
