@@ -54,8 +54,7 @@ namespace TelraVex.ViewModel.Base
             {
                 // Every live view model is told of one change, so only the first pushes the
                 // offline page.
-                Nointernetpage nointernetpage = new Nointernetpage();
-                await App.Current.MainPage.Navigation.PushModalAsync(nointernetpage);
+                await App.Current.MainPage.Navigation.PushModalAsync(new Nointernetpage());
                 
             }
         }

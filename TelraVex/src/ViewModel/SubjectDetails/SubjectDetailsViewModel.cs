@@ -100,8 +100,6 @@ namespace TelraVex.ViewModel.SubjectDetails
         }
 
 
-        string geturl;
-
         /// <summary>
         /// Async void because it is the command's handler; a failed or cancelled download's exception
         /// is caught here, so none escapes to the caller's synchronization context.
@@ -133,13 +131,11 @@ namespace TelraVex.ViewModel.SubjectDetails
 
                     IsDownloading = true;
 
-                    geturl = senderData.url;
-
-                    await ServiceClientInstance.DownloadFile(geturl, progressIndicator, cts.Token);
+                    await ServiceClientInstance.DownloadFile(senderData.url, progressIndicator, cts.Token);
                 }
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // A failed or cancelled download closes the popup here, unless the user closed it
                 // with back.
@@ -209,10 +205,7 @@ namespace TelraVex.ViewModel.SubjectDetails
                     else if (!await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
                     {
 
-                        bool settings;
-                        settings = await App.Current.MainPage.DisplayAlert("Alert", "Please Enable  Storage permsiion ", "Ok", "Cancel");
-
-                        if (settings)
+                        if (await App.Current.MainPage.DisplayAlert("Alert", "Please Enable  Storage permsiion ", "Ok", "Cancel"))
                         {
                             CrossPermissions.Current.OpenAppSettings();
                         }
@@ -226,11 +219,7 @@ namespace TelraVex.ViewModel.SubjectDetails
                 catch (OperationCanceledException ex)
                 {
 
-                    bool settings;
-
-                    settings = await App.Current.MainPage.DisplayAlert("Alert", "Please Enable Storage Permission ", "Ok", "Cancel");
-
-                    if (settings)
+                    if (await App.Current.MainPage.DisplayAlert("Alert", "Please Enable Storage Permission ", "Ok", "Cancel"))
                     {
                         CrossPermissions.Current.OpenAppSettings();
                     }
@@ -245,11 +234,7 @@ namespace TelraVex.ViewModel.SubjectDetails
             catch (Exception er)
             {
 
-                bool settings;
-
-                settings = await App.Current.MainPage.DisplayAlert("Alert", "Please Enable Camera to Capture Image ", "Ok", "Cancel");
-
-                if (settings)
+                if (await App.Current.MainPage.DisplayAlert("Alert", "Please Enable Camera to Capture Image ", "Ok", "Cancel"))
                 {
                     CrossPermissions.Current.OpenAppSettings();
                 }
