@@ -92,7 +92,6 @@ namespace TelraVex.Droid.Renderers
 
             // WrapContent lets the AdView take the size set by its AdSize.
             _adView.LayoutParameters = new Android.Widget.LinearLayout.LayoutParams(Android.Views.ViewGroup.LayoutParams.WrapContent, Android.Views.ViewGroup.LayoutParams.WrapContent);
-            AdSize adSize = _adView.AdSize;
 
             // The ad is requested as soon as the view exists, before it is attached to the layout.
             _adView.LoadAd(new AdRequest.Builder().Build());
