@@ -12,8 +12,8 @@ namespace TelraVex.Droid.Renderers
         {
             // The primary external storage, emulated or not, under which provider_paths.xml's
             // external-path root lies.
-            string externalStorageState = Android.OS.Environment.ExternalStorageDirectory.ToString();
-            Java.IO.File myNewFolder = new Java.IO.File(externalStorageState + Java.IO.File.Separator + "TelraVex");
+            string externalStoragePath = Android.OS.Environment.ExternalStorageDirectory.ToString();
+            Java.IO.File myNewFolder = new Java.IO.File(externalStoragePath + Java.IO.File.Separator + "TelraVex");
             // Mkdir makes one level only and returns false if the folder exists, so repeated calls
             // are harmless.
             myNewFolder.Mkdir();
