@@ -146,7 +146,7 @@ namespace TelraVex.Services
                                     {
                                         // Percentage from 0 to 100, for example 2,048 of 8,192
                                         // bytes reports 25.
-                                        progress.Report((totalRead * 1d) / (totalData * 1d) * 100);
+                                        progress.Report((double)totalRead / totalData * 100);
                                     }
                                 }
                             }
